@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GenericSingletonClass<T> : MonoBehaviour where T : Component, new()
+public class GenericSingletonClass<T> : MonoBehaviour where T : Component
 {
     private static T instance;
 

@@ -7,23 +7,14 @@ using System.Linq;
 using System.Reflection;
 using N = System.Numerics;
 
-#pragma warning disable CS0660, CS0661
+#pragma warning disable CS0660, CS0661, CS9113
 namespace UnityEngine;
 
-public class HeaderAttribute : Attribute
-{
-    public HeaderAttribute(string header) { }
-}
+public class HeaderAttribute(string header) : Attribute { }
 
-public class SpaceAttribute : Attribute
-{
-    public SpaceAttribute(float height) { }
-}
+public class SpaceAttribute(float height) : Attribute { }
 
-public class RangeAttribute : Attribute
-{
-    public RangeAttribute(float min, float max) { }
-}
+public class RangeAttribute(float min, float max) : Attribute { }
 
 public class HideInInspectorAttribute : Attribute { }
 
@@ -92,8 +83,7 @@ public class Object
 
     public static void Destroy(Object obj, float t = 0) => Engine.Later(null, t, () => Engine.Kill(obj));
 
-    public static T FindObjectOfType<T>() where T : Object =>
-        Engine.objects.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+    public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
 }
 
 public class GameObject : Object
@@ -124,9 +114,12 @@ public class GameObject : Object
         }
     }
 
-    public T AddComponent<T>() where T : Component, new()
+    public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+    public Component AddComponent(Type componentType)
     {
-        T component = new T { gameObject = this };
+        Component component = (Component)Activator.CreateInstance(componentType);
+        component.gameObject = this;
         components.Add(component);
         if (component is MonoBehaviour m)
         {
@@ -157,7 +150,6 @@ public class Collider : Component { }
 
 public class Animation : Component
 {
-    // The name of the clip that plays.
     public string playing;
 
     public void CrossFade(string animation) => playing = animation;
@@ -174,11 +166,9 @@ public class MonoBehaviour : Behaviour
     public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
 }
 
-public class WaitForSeconds
+public class WaitForSeconds(float seconds)
 {
-    internal float seconds;
-
-    public WaitForSeconds(float seconds) => this.seconds = seconds;
+    internal float seconds = seconds;
 }
 
 public class AsyncOperation
@@ -206,17 +196,17 @@ public static class Engine
     {
         Time.deltaTime = 0.02f * Time.timeScale;
         time += Time.deltaTime;
-        foreach (MonoBehaviour m in Live().Where(m => !m.started))
+        foreach (MonoBehaviour m in Live<MonoBehaviour>().Where(m => !m.started))
         {
             m.started = true;
             Send(m, "Start");
         }
         if (Time.timeScale > 0)
         {
-            Live().ForEach(m => Send(m, "FixedUpdate"));
+            Live<MonoBehaviour>().ForEach(m => Send(m, "FixedUpdate"));
         }
         Triggers();
-        Live().ForEach(m => Send(m, "Update"));
+        Live<MonoBehaviour>().ForEach(m => Send(m, "Update"));
         foreach (var p in pending.Where(p => p.due <= time).ToList())
         {
             pending.Remove(p);
@@ -259,32 +249,21 @@ public static class Engine
     }
 
     // Unity's messages are private: the most derived declaration is called.
-    internal static void Send(MonoBehaviour m, string name, params object[] args)
-    {
-        for (Type t = m.GetType(); t != null; t = t.BaseType)
-        {
-            MethodInfo method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (method != null)
-            {
-                method.Invoke(m, args);
-                return;
-            }
-        }
-    }
+    internal static void Send(MonoBehaviour m, string name, params object[] args) =>
+        m.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(m, args);
 
-    private static List<MonoBehaviour> Live() =>
-        objects.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+    internal static List<T> Live<T>() => objects.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().ToList();
 
-    // OnTriggerEnter, once, when two colliders come within 0.1 of each other.
+    // OnTriggerEnter, once, when two colliders come within 0.01 of each other.
     private static void Triggers()
     {
-        List<Collider> colliders = objects.Where(g => g.activeSelf).Select(g => g.GetComponent<Collider>()).Where(c => c != null).ToList();
+        List<Collider> colliders = Live<Collider>();
         foreach (Collider a in colliders)
         {
             foreach (Collider b in colliders.Where(b => b != a))
             {
                 Vector3 d = a.transform.position - b.transform.position;
-                if (d.x * d.x + d.y * d.y + d.z * d.z > 0.01f)
+                if (d.x * d.x + d.y * d.y + d.z * d.z > 1e-4f)
                 {
                     touching.Remove((a, b));
                 }
