@@ -26,7 +26,7 @@ public class GameTests
     [Fact]
     public void TheObjectiveAndSensitivityComeFromTheSave()
     {
-        Assert.False(SaveManager.Instance.isLevelUnlocked(1));
+        Assert.Equal(new[] { 0 }, SaveManager.Instance.state.unlockedLevels);
         SaveManager.Instance.state.currentLevel = 4;
         Play("sensitivity 0.7");
         Program.Start();
