@@ -68,7 +68,6 @@ public class GameManager : GenericSingletonClass<GameManager>
 
     private void InitObjective()
     {
-        // Any level outside 0 to 9 leaves deer, bullets and time at 0.
         switch (SaveManager.Instance.state.currentLevel)
         {
             case 0:
@@ -132,6 +131,7 @@ public class GameManager : GenericSingletonClass<GameManager>
                 break;
 
             case 9:
+            default:
                 deer = 5;
                 bullets = 5;
                 time = 30;

@@ -86,6 +86,9 @@ public class GameTests
         Play("next");
         Assert.Equal(1, SaveManager.Instance.state.currentLevel);
         Assert.Equal("2", gm.o_DeerText.text);
+        SaveManager.Instance.state.currentLevel = 9;
+        Play("next");
+        Assert.Equal(5, gm.deer);
         GameManager old = gm;
         old.OnHomeButton();
         Assert.True(old.loadingPanel.activeSelf);
